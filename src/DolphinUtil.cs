@@ -194,6 +194,7 @@ namespace InstallerUtil
             return -1;
         }
 
+        public enum WinOSVer { NotSupported, Win2000, WinXP, WinSvr2003, Vista, Win7 }
         public enum DolphinINIResult { UnknownError = -1, Success = 0, ININotFound = 2, UnableToWriteToFile = 3, DolphInstallPathNOtFound = 4 }
         /// <summary>
         /// Writes the button entry into both the Windows-directory and the install-directory

@@ -138,7 +138,7 @@ namespace InstallerUtil
                 }
                 else
                 {
-                    return lavaPath + "folder does not exist.";
+                    return lavaPath + " folder does not exist.";
                 }
             }
             catch (Exception e)
