@@ -97,7 +97,7 @@ namespace InstallerUtil
                     sec.SectionInformation.ProtectSection(provName);
                     sec.SectionInformation.ForceSave = true;
                     conf.Save(ConfigurationSaveMode.Modified);
-                    ConfigurationManager.RefreshSection(sectionName);
+                    ConfigurationManager.RefreshSection(sectionGroupName + "/" + sectionName);
 
                     return true;
                 }
@@ -135,7 +135,7 @@ namespace InstallerUtil
                     sec.SectionInformation.ProtectSection(provName);
                     sec.SectionInformation.ForceSave = true;
                     conf.Save(ConfigurationSaveMode.Modified);
-                    ConfigurationManager.RefreshSection(sectionName);
+                    ConfigurationManager.RefreshSection(sectionGroupName + "/" + sectionName);
                 }
 
 
