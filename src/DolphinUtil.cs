@@ -50,8 +50,8 @@ namespace InstallerUtil
         /// </summary>
         private const string DOLPHIN_INI_STRING_VALUE_LAVALINK = @"-LavaLink:/first:{PatientFirstName},/last:{PatientLastName},/dob:{PatientBirthday},/pid:{PatientID}";
         
-        private const string DOLPHIN_INI_INSTALL_KEY = @"Environment";
-        private const string DOLPHIN_INI_INSTALL_VALUE = @"SYS";
+        private const string DOLPHIN_INI_INSTALL_SECTION = @"Environment";
+        private const string DOLPHIN_INI_INSTALL_KEY_NAME = @"SYS";
 
         /// <summary>
         /// Returns the Windows directory when it holds Dolphin.ini, otherwise null.
@@ -116,15 +116,15 @@ namespace InstallerUtil
                 }
 
                 // Next, check the registry key for the install
-                string instalDir = ReadDolphinRegistrySetting();
+                string installDir = ReadDolphinRegistrySetting();
                 // In the registry fallback the result is the directory holding Dolphin.ini, not
                 // the path read from it.
-                if (instalDir == null)
+                if (installDir == null)
                 {
                     return null;
                 }
 
-                DirectoryInfo dirInfo2 = new DirectoryInfo(instalDir);
+                DirectoryInfo dirInfo2 = new DirectoryInfo(installDir);
                 finfo = dirInfo2.GetFiles(DOLPHIN_INI);
                 if (finfo != null && finfo.Length > 0)
                 {
@@ -423,7 +423,7 @@ namespace InstallerUtil
                 if ((sINIPath != null) && (sINIPath.Length > 0))
                 {
                     fullPathINI = sINIPath + @"\Dolphin.ini";
-                    instDir = IniUtil.GetIniString(fullPathINI, DOLPHIN_INI_INSTALL_KEY, DOLPHIN_INI_INSTALL_VALUE, "");
+                    instDir = IniUtil.GetIniString(fullPathINI, DOLPHIN_INI_INSTALL_SECTION, DOLPHIN_INI_INSTALL_KEY_NAME, "");
                 }
 
                 if ((null == instDir) || (string.Empty == instDir) || (instDir.Length <= 0))
