@@ -16,8 +16,7 @@ namespace InstallerUtil
             {
                 ReadWriteVersionXML item = new ReadWriteVersionXML(path);
                 item.productVersion = new Version(versionNumber);
-                bool success = item.SaveConfiguration();
-                return success;
+                return item.SaveConfiguration();
             }
             return false;
         }

@@ -26,9 +26,7 @@ namespace InstallerUtil.Countries
         {
             try
             {
-
-                string testString = string.Format("This is a test string");
-                return testString;
+                return "This is a test string";
             }
             catch (Exception e)
             {
@@ -256,8 +254,7 @@ namespace InstallerUtil.Countries
                     using (ConfigurationChannelFactory<IInstallerService> factory = new ConfigurationChannelFactory<IInstallerService>("BasicHttpBinding_IInstallerService_EU", configuration, null))
                     {
                         IInstallerService client = factory.CreateChannel();
-                        int retVal = client.GetSourceOfSupplyForCountry(trimmedCountry);
-                        return retVal;
+                        return client.GetSourceOfSupplyForCountry(trimmedCountry);
                     }
                 }
                 catch (Exception e)
@@ -270,8 +267,7 @@ namespace InstallerUtil.Countries
                 using (ConfigurationChannelFactory<IInstallerService> factory = new ConfigurationChannelFactory<IInstallerService>("BasicHttpBinding_IInstallerService_NA", configuration, null))
                 {
                     IInstallerService client = factory.CreateChannel();
-                    int retVal = client.GetSourceOfSupplyForCountry(trimmedCountry);
-                    return retVal;
+                    return client.GetSourceOfSupplyForCountry(trimmedCountry);
                 }
             }
             catch (Exception e)
@@ -285,7 +281,7 @@ namespace InstallerUtil.Countries
         private string ArrayListToStringList(ArrayList sourceArrayList)
         {
             // Throws InvalidCastException if any element is not a string.
-            return string.Join<string>(",", (string[])sourceArrayList.ToArray(typeof(string)));
+            return string.Join(",", (string[])sourceArrayList.ToArray(typeof(string)));
         }
 
         private string ListToStringList(List<string> sourceList)
@@ -307,8 +303,7 @@ namespace InstallerUtil.Countries
                     // Use the '*' on its own to load the first endpoint in your configuration file. Use the '*' to indicate that the channel factory should choose if there are more than one endpoint in your configuration file.
 
                     IInstallerService client = factory.CreateChannel();
-                    List<string> countriesList = client.GetListOfSupportedCountries();
-                    return countriesList;
+                    return client.GetListOfSupportedCountries();
                 }
             }
             catch (Exception e)
